@@ -84,11 +84,11 @@ namespace LanleDor.Net.Ports
 					Trace.TraceEvent(TraceEventType.Error, 1, ex.Message);
 					switch (ErrorReporting.GetResponse(ex))
 					{
-						case ErrorResponse.Abort:
+						case ErrorResponse.Stop:
 							this.Stop();
 							break;
-						case ErrorResponse.Ignore:
-						case ErrorResponse.Reset:
+						case ErrorResponse.Continue:
+						case ErrorResponse.Default:
 							this.ReadFailCount = 0;
 							break;
 						default:

@@ -6,3 +6,8 @@ namespace LanleDor.Diagnostics.Testing {
 	public delegate void TestSequenceFinishedEventHandler(object sender, TestSequenceFinishedEventArgs e);
 	#endregion
 }
+
+namespace LanleDor.Diagnostics.Testing {
+	public class TestSequenceFinishedEventArgs : System.EventArgs {
+	}
+}

@@ -4,3 +4,8 @@ namespace LanleDor.IO.Services {
 	/// </summary>
 	public delegate void ServiceErrorEventHandler(object sender, ServiceErrorEventArgs e);
 }
+
+namespace LanleDor.IO.Services {
+	public class ServiceErrorEventArgs : System.EventArgs {
+	}
+}
