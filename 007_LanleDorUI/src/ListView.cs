@@ -39,7 +39,7 @@ namespace LanleDor.UI
 				// Buttons without a string CommandParameter do not sort.
 				if (string.IsNullOrEmpty(propertyName) == false) Sort(propertyName);
 			}
-			catch (Exception exception) { Diagnostics.ErrorReporting.GetResponse(exception); }
+			catch (Exception exception) { LanleDor.Diagnostics.ErrorReporting.GetResponse(exception); }
 		}
 
 		public bool IsFirstColumnCommandColumn { get; set; }

@@ -46,7 +46,7 @@ namespace LanleDor.UI {
 
 		void testFailInfoHyperlink_Click(object sender, RoutedEventArgs e) {
 			try { Process.Start(AppConfiguration.TestFailCodesDocumentURL); }
-			catch (Exception exception) { Diagnostics.ErrorReporting.GetResponse(exception); }
+			catch (Exception exception) { LanleDor.Diagnostics.ErrorReporting.GetResponse(exception); }
 		}
 
 		private void ToggleEmergencyForegroundColor() {
@@ -102,7 +102,7 @@ namespace LanleDor.UI {
 				timesGrid.Visibility = Visibility.Visible;
 				serverTimeLabel.Content = Readout.ServerTime.ToLongTimeString();
 				localTimeLabel.Content = Readout.LocalTime.ToLongTimeString();
-				if (Readout.WeatherReadout.LightningAlert == LightningAlert.UNKNOWN) {
+				if (Readout.WeatherReadout.LightningAlert == LightningAlert.Unknown) {
 					// Failure mode outranks the test status.
 					if (Readout.UnitReadout.TestResult.IsInFailureMode) {
 						contactSupportTextBlock.Visibility = Visibility.Visible;
@@ -113,8 +113,8 @@ namespace LanleDor.UI {
 						switch (Readout.UnitReadout.TestResult.Status) {
 							// These statuses only hide the support link and leave the previous
 							// colour and text. Statuses not listed change nothing.
-							case TestStatus.EmergencyTestCompleteWarningCleared:
-							case TestStatus.TestDone:
+							case TestStatus.Pass:
+							case TestStatus.NotPerformed:
 								contactSupportTextBlock.Visibility = Visibility.Collapsed;
 								break;
 							case TestStatus.Testing:
@@ -128,19 +128,19 @@ namespace LanleDor.UI {
 				else {
 					// Alert values not listed leave the indicator as it was.
 					switch (Readout.WeatherReadout.LightningAlert) {
-						case LightningAlert.ALL_CLEAR:
+						case LightningAlert.AllClear:
 							lightningThreatColorRectangle.Fill = LanleDorBrushes.Gradient.AllClear;
 							lightningThreatTextBlock.Text = "ALL CLEAR";
 							break;
-						case LightningAlert.CAUTION:
+						case LightningAlert.Caution:
 							lightningThreatColorRectangle.Fill = LanleDorBrushes.Gradient.Caution;
 							lightningThreatTextBlock.Text = "CAUTION";
 							break;
-						case LightningAlert.RED_ALERT:
+						case LightningAlert.RedAlert:
 							lightningThreatColorRectangle.Fill = LanleDorBrushes.Gradient.RedAlert;
 							lightningThreatTextBlock.Text = "RED ALERT";
 							break;
-						case LightningAlert.WARNING:
+						case LightningAlert.Warning:
 							lightningThreatColorRectangle.Fill = LanleDorBrushes.Gradient.Warning;
 							lightningThreatTextBlock.Text = "WARNING";
 							break;
@@ -192,13 +192,13 @@ namespace LanleDor.UI {
 				// Builds "revision:S:MET" or "revision:S:PVC" by type. Otherwise it uses
 				// "revision:L|R:chip" by side, or "revision:field" when no side is reported.
 				switch (Readout.UnitReadout.SensorType) {
-					case SensorType.METAR:
+					case SensorType.Metal:
 						formatValueLabel.Content = string.Format("{0}:{1}:{2}",
 							Readout.UnitReadout.Revision.StringRevision.ToString(),
 							"S",
 							"MET");
 						break;
-					case SensorType.PVC:
+					case SensorType.Pvc:
 						formatValueLabel.Content = string.Format("{0}:{1}:{2}",
 							Readout.UnitReadout.Revision.StringRevision.ToString(),
 							"S",
@@ -206,13 +206,13 @@ namespace LanleDor.UI {
 						break;
 					default:
 						switch (Readout.UnitReadout.Side) {
-							case SensorSide.LEFT:
+							case SensorSide.Left:
 								formatValueLabel.Content = string.Format("{0}:{1}:{2}",
 									Readout.UnitReadout.Revision.StringRevision.ToString(),
 									"L",
 									Readout.UnitReadout.Revision.ChipRevision);
 								break;
-							case SensorSide.RIGHT:
+							case SensorSide.Right:
 								formatValueLabel.Content = string.Format("{0}:{1}:{2}",
 									Readout.UnitReadout.Revision.StringRevision.ToString(),
 									"R",
@@ -229,21 +229,21 @@ namespace LanleDor.UI {
 				rangeValueLabel.Content = Readout.UnitReadout.Range.ToString();
 				settingValueLabel.Content = Readout.UnitReadout.Setting.ToString();
 				// When the test is done the label keeps its last non-done text.
-				if (Readout.UnitReadout.TestResult.Status != TestStatus.TestDone)
+				if (Readout.UnitReadout.TestResult.Status != TestStatus.NotPerformed)
 					testValueLabel.Content = Readout.UnitReadout.TestResult.ToString();
 				switch (Readout.UnitReadout.EmergencyState) {
-					case EmergencyState.NONE:
+					case EmergencyState.None:
 						emergencyToggleTimer.Stop();
 						emergencyValueLabel.Content = "None";
 						// Reset to yellow so the next blink sequence starts from a known colour.
 						emergencyValueLabel.Foreground = Brushes.Yellow;
 						break;
-					case EmergencyState.ENABLED:
+					case EmergencyState.ForcedAlert:
 						// Starting a timer that is already running keeps it running.
 						emergencyToggleTimer.Start();
 						emergencyValueLabel.Content = "Forced Alert";
 						break;
-					case EmergencyState.PHYS_SW:
+					case EmergencyState.UnitAlert:
 						emergencyToggleTimer.Start();
 						emergencyValueLabel.Content = "Unit Alert";
 						break;

@@ -30,7 +30,7 @@ namespace LanleDor.UI.Diagnostics
         #region Dependency Properties
 
         public static readonly DependencyProperty ErrorReportProperty = DependencyProperty.Register("ErrorReport",
-                                       typeof(ErrorReport), typeof(ErrorReportWindow));
+                                       typeof(ErrorReport), typeof(CustomErrorReportWindow));
 
         #endregion
 

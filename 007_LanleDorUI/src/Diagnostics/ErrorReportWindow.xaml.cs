@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Net.Mail;
 using System.Timers;
-using LanleDor.Utilities;
 using LanleDor.Diagnostics;
 
 namespace LanleDor.UI.Diagnostics
@@ -27,7 +26,7 @@ namespace LanleDor.UI.Diagnostics
         public static readonly DependencyProperty ErrorReportProperty =
             DependencyProperty.Register("ErrorReport", typeof(ErrorReport), typeof(ErrorReportWindow));
       
-        public ErrorResponse ErrorResponse { get; private set; } = ErrorResponse.None;
+        public ErrorResponse ErrorResponse { get; private set; } = ErrorResponse.Default;
 
         public ErrorReportWindow()
         {
@@ -72,7 +71,7 @@ namespace LanleDor.UI.Diagnostics
 
         private void closeButton_Click(object sender, RoutedEventArgs e)
         {
-            this.ErrorResponse = ErrorResponse.None;
+            this.ErrorResponse = ErrorResponse.Default;
             this.DialogResult = true;
         }
 

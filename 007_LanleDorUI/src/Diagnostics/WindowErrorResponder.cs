@@ -9,7 +9,7 @@ namespace LanleDor.UI.Diagnostics
     {
         /// <summary>
         /// Blocks until the modal dialog closes. Closing through the timer or the title bar returns
-        /// None, whatever allowContinue was.
+        /// Default, whatever allowContinue was.
         /// </summary>
         public ErrorResponse GetResponse(Exception ex, bool allowContinue = false,
             string component = "Other", string severity = "Normal")
@@ -23,7 +23,7 @@ namespace LanleDor.UI.Diagnostics
             if (w.ShowDialog() == true)
                 return w.ErrorResponse;
             else
-                return ErrorResponse.None;
+                return ErrorResponse.Default;
         }
     }
 }

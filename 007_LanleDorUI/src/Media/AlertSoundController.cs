@@ -32,10 +32,10 @@ namespace LanleDor.UI.Media
         #region Constants
 
         /// <summary>
-        /// The reset value for previouslyPlayedAlert. Play(FarAway) only does anything when another
+        /// The reset value for previouslyPlayedAlert. Play(Unknown) only does anything when another
         /// alert was played last.
         /// </summary>
-        private const LightningAlert DefaultAlert = LightningAlert.FarAway;
+        private const LightningAlert DefaultAlert = LightningAlert.Unknown;
 
         #endregion
 
@@ -51,7 +51,7 @@ namespace LanleDor.UI.Media
         readonly System.Timers.Timer playbackMonitorTimer = new System.Timers.Timer(60 * 1000);
 
         // Alert previously played
-        LightningAlert previouslyPlayedAlert = LightningAlert.FarAway;
+        LightningAlert previouslyPlayedAlert = LightningAlert.Unknown;
 
         // Whether or not alert playing is enabled
         bool isEnabled = true;

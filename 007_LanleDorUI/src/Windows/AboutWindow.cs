@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.Collections;
-using LanleDor.UI.Extensions;
 
 namespace LanleDor.UI.Windows
 {
