@@ -8,7 +8,7 @@ namespace LanleDor.BeltaBex.Core
         {
             this.GroupName = groupName;
             this.UniqueIDs = new System.Collections.Generic.List<string>();
-            this.LastLightningAlertNotified = LightningAlert.Clear;
+            this.LastLightningAlertNotified = LightningAlert.AllClear;
         }
 
         public LightningAlert LastLightningAlertNotified { get; protected set; }
@@ -16,18 +16,18 @@ namespace LanleDor.BeltaBex.Core
         {
             get
             {
-                if (this.readouts.LightningAlert == LightningAlert.Clear || this.readouts.AD == 0)
+                if (this.readouts.LightningAlert == LightningAlert.AllClear || this.readouts.AD == 0)
                 {
                     if (this.LastLightningAlertNotified == LightningAlert.Warning
-                        || this.LastLightningAlertNotified == LightningAlert.Storm)
+                        || this.LastLightningAlertNotified == LightningAlert.RedAlert)
                     {
-                        return LightningAlert.Clear;
+                        return LightningAlert.AllClear;
                     }
                 }
-                if (this.readouts.LightningAlert == LightningAlert.Warning && this.LastLightningAlertNotified == LightningAlert.Clear)
+                if (this.readouts.LightningAlert == LightningAlert.Warning && this.LastLightningAlertNotified == LightningAlert.AllClear)
                     return LightningAlert.Warning;
-                if (this.readouts.LightningAlert == LightningAlert.Storm && this.LastLightningAlertNotified == LightningAlert.Clear)
-                    return LightningAlert.Storm;
+                if (this.readouts.LightningAlert == LightningAlert.RedAlert && this.LastLightningAlertNotified == LightningAlert.AllClear)
+                    return LightningAlert.RedAlert;
 
                 return null;
             }

@@ -43,10 +43,10 @@ namespace LanleDor.BeltaBex.Core.EzGo
 
                 switch (RequiredLightningAlertNotification)
                 {
-                    case Sensors.LightningAlert.StormBegin:
+                    case Sensors.LightningAlert.RedAlert:
                         alert = @"redalert";
                         break;
-                    case Sensors.LightningAlert.StormEnd:
+                    case Sensors.LightningAlert.AllClear:
                         alert = @"allclear";
                         break;
                 }

@@ -43,16 +43,16 @@ namespace LanleDor.BeltaBex.Core.Gpsi
         {
             if (RequiredLightningAlertNotification != null)
             {
-                // Stays null for alert values other than StormBegin and StormEnd, so no request is
+                // Stays null for alert values other than RedAlert and AllClear, so no request is
                 // made for them.
                 bool? alerting = null;
 
                 switch (RequiredLightningAlertNotification)
                 {
-                    case Sensors.LightningAlert.StormBegin:
+                    case Sensors.LightningAlert.RedAlert:
                         alerting = true;
                         break;
-                    case Sensors.LightningAlert.StormEnd:
+                    case Sensors.LightningAlert.AllClear:
                         alerting = false;
                         break;
                 }

@@ -170,7 +170,7 @@ namespace LanleDor.BeltaBex.Core.IO
 
         private static bool SensorReadoutIsIndicatingStorm(LanleDor.Sensors.SensorReadout readout)
         {
-            if (readout.UnitReadout.TestResult.Status == LanleDor.Sensors.Hardware.TestStatus.Failure)
+            if (readout.UnitReadout.TestResult.IsInFailureMode)
                 return false;
 
             return (readout.WeatherReadout.AD >= 1 && readout.WeatherReadout.AD <= 10);

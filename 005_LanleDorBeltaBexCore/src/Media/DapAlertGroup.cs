@@ -8,8 +8,8 @@ namespace LanleDor.BeltaBex.Core.Media
     {
         private static readonly Dictionary<LightningAlert, int> TrackNumbers = new Dictionary<LightningAlert, int>
         {
-            { LightningAlert.Clear, 1 },
-            { LightningAlert.Storm, 2 },
+            { LightningAlert.AllClear, 1 },
+            { LightningAlert.RedAlert, 2 },
             { LightningAlert.Warning, 3 }
         };
 
