@@ -8,11 +8,9 @@ namespace LanleDor.Tests
 {
     public class SettingsTests
     {
-        private static readonly string ProgramData = Directory.CreateTempSubdirectory("programdata").FullName;
-
         static SettingsTests()
         {
-            File.WriteAllLines(Path.Combine(ProgramData, "beltabex.ini"), new[]
+            File.WriteAllLines(Path.Combine(ProgramData.Folder, "beltabex.ini"), new[]
             {
                 "; written by hand",
                 "[DATARECEIVEMETHOD]=UDP",
@@ -23,7 +21,6 @@ namespace LanleDor.Tests
                 "[WARNINGSOUNDPARAMS]=false,warn.wav,false,3",
                 "SoundTimeAllowance=6,20,0111110",
             });
-            AppDomain.CurrentDomain.SetData("|ProgramDataDirectory|", ProgramData);
         }
 
         [Fact]
@@ -44,7 +41,7 @@ namespace LanleDor.Tests
             Assert.Equal(new[] { DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday }, settings.SoundTimeAllowance.Days);
 
             // keys the file lacks keep their defaults
-            Assert.Equal(Path.Combine(ProgramData, "Datalogs"), settings.ArchiveFolderPath);
+            Assert.Equal(Path.Combine(ProgramData.Folder, "Datalogs"), settings.ArchiveFolderPath);
             Assert.Equal(UpdateCheckOption.OnHour, settings.UpdateCheckOption);
             Assert.True(settings.RedAlertSoundParams.RepeatIndefinitely);
             Assert.False(settings.IsUsingEzGoNotification);
@@ -63,7 +60,7 @@ namespace LanleDor.Tests
             Assert.Equal(DataReceptionMethod.Serial, settings.DataReceiveMethod);
             Assert.Equal(UpdateCheckOption.Never, settings.UpdateCheckOption);
             Assert.Equal(0, settings.MailServerPort);
-            Assert.Equal(Path.Combine(ProgramData, "\\Datalogs"), settings.ArchiveFolderPath);
+            Assert.Equal(Path.Combine(ProgramData.Folder, "\\Datalogs"), settings.ArchiveFolderPath);
             Assert.Throws<IndexOutOfRangeException>(() => settings.RedAlertSoundParams);
         }
     }

@@ -4,7 +4,6 @@ using System.Data.OleDb;
 using System.Diagnostics;
 using LanleDor.BeltaBex.DAL.Diagnostics;
 using LanleDor.BeltaBex.DAL.Model;
-using LanleDor.BeltaBex.DAL.Tools;
 using LanleDor.BeltaBex.DAL.Queries;
 
 namespace LanleDor.BeltaBex.DAL.Repositories

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using LanleDor.BeltaBex.DAL.Model;
-using LanleDor.BeltaBex.DAL.Tools;
 using LanleDor.BeltaBex.DAL.Queries;
 
 namespace LanleDor.BeltaBex.DAL.Repositories

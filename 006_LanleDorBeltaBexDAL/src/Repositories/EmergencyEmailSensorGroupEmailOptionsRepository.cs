@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
-using LanleDor.BeltaBex.DAL.Aggregates;
 using LanleDor.BeltaBex.DAL.Queries;
 using LanleDor.BeltaBex.DAL.Model;
 

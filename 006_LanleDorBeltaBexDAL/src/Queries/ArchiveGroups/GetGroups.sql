@@ -1,0 +1,1 @@
+SELECT GroupName, IsEnabled FROM ARCHIVE_GROUPS ORDER BY GroupName

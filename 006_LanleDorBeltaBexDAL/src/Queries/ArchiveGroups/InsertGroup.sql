@@ -1,0 +1,1 @@
+INSERT INTO ARCHIVE_GROUPS (GroupName, IsEnabled) VALUES (?, ?)

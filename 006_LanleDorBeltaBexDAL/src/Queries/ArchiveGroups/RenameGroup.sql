@@ -1,0 +1,1 @@
+UPDATE ARCHIVE_GROUPS SET GroupName = ? WHERE GroupName = ?

@@ -1,0 +1,1 @@
+SELECT GroupName, PortName, IsEnabled FROM AUDIO_ALERT_GROUPS ORDER BY GroupName

@@ -1,0 +1,1 @@
+INSERT INTO AUDIO_ALERT_GROUPS (GroupName, PortName, IsEnabled) VALUES (?, ?, ?)

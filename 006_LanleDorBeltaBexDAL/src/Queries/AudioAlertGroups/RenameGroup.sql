@@ -1,0 +1,1 @@
+UPDATE AUDIO_ALERT_GROUPS SET GroupName = ? WHERE GroupName = ?

@@ -1,0 +1,1 @@
+SELECT VersionNumber FROM VERSION

@@ -1,0 +1,1 @@
+UPDATE VERSION SET VersionNumber = ?

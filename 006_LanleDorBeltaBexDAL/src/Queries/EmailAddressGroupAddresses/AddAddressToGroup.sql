@@ -1,0 +1,1 @@
+INSERT INTO EMAIL_GROUP_ADDRESSES (AddressString, GroupName) VALUES (?, ?)

@@ -1,0 +1,1 @@
+DELETE FROM EMAIL_GROUP_ADDRESSES WHERE AddressString = ? AND GroupName = ?

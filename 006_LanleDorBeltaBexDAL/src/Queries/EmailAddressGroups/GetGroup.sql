@@ -1,0 +1,1 @@
+SELECT GroupName FROM EMAIL_GROUPS WHERE GroupName = ?

@@ -1,0 +1,1 @@
+UPDATE EMAIL_GROUPS SET GroupName = ? WHERE GroupName = ?

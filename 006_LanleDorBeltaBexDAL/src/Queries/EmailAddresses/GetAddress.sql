@@ -1,0 +1,1 @@
+SELECT AddressString, FirstName, LastName FROM EMAIL_ADDRESSES WHERE AddressString = ?

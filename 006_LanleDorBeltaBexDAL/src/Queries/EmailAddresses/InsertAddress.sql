@@ -1,0 +1,1 @@
+INSERT INTO EMAIL_ADDRESSES (AddressString, FirstName, LastName) VALUES (?, ?, ?)

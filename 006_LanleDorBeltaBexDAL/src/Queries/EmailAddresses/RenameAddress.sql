@@ -1,0 +1,1 @@
+UPDATE EMAIL_ADDRESSES SET AddressString = ? WHERE AddressString = ?

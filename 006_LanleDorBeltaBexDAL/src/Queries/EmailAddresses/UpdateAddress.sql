@@ -1,0 +1,1 @@
+UPDATE EMAIL_ADDRESSES SET FirstName = ?, LastName = ? WHERE AddressString = ?

@@ -1,0 +1,1 @@
+SELECT MessageName, Message, UseCustomSubject, Subject FROM EMAIL_MESSAGES ORDER BY MessageName

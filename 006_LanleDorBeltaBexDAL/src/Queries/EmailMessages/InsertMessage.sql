@@ -1,0 +1,1 @@
+INSERT INTO EMAIL_MESSAGES (MessageName, Message, UseCustomSubject, Subject) VALUES (?, ?, ?, ?)

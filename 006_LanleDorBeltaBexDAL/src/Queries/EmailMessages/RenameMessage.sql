@@ -1,0 +1,1 @@
+UPDATE EMAIL_MESSAGES SET MessageName = ? WHERE MessageName = ?

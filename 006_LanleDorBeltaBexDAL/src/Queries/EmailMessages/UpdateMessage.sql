@@ -1,0 +1,1 @@
+UPDATE EMAIL_MESSAGES SET Message = ?, UseCustomSubject = ?, Subject = ? WHERE MessageName = ?

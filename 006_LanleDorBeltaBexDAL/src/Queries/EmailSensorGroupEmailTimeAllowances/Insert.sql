@@ -1,0 +1,1 @@
+INSERT INTO EmailSensorGroupEmailTimeAllowances (IsEnabled, DayOfWeek, StartTime, EndTime, EmailSensorGroupName) VALUES (?, ?, ?, ?, ?)

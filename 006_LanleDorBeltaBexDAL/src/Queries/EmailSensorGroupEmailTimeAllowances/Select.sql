@@ -1,0 +1,1 @@
+SELECT EmailSensorGroupEmailTimeAllowanceID, IsEnabled, DayOfWeek, StartTime, EndTime, EmailSensorGroupName FROM EmailSensorGroupEmailTimeAllowances WHERE EmailSensorGroupEmailTimeAllowanceID = ?

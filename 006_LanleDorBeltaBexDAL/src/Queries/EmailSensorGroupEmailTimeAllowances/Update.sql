@@ -1,0 +1,1 @@
+UPDATE EmailSensorGroupEmailTimeAllowances SET IsEnabled = ?, DayOfWeek = ?, StartTime = ?, EndTime = ?, EmailSensorGroupName = ? WHERE EmailSensorGroupEmailTimeAllowanceID = ?

@@ -1,0 +1,1 @@
+SELECT EmailSensorGroupName, IsEnabled, OnAlertEmailMessageName, OffAlertEmailMessageName, EmailAddressGroupName FROM EMERGENCY_EMAIL_SENSOR_GROUP_OPTIONS WHERE EmailSensorGroupName = ?

@@ -1,0 +1,1 @@
+SELECT EmailSensorGroupName, IsEnabled, OnAlertEmailMessageName, OffAlertEmailMessageName, EmailAddressGroupName FROM RED_ALERT_EMAIL_SENSOR_GROUP_OPTIONS WHERE EmailSensorGroupName = ?

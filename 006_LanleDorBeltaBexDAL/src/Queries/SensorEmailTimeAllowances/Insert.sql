@@ -1,0 +1,1 @@
+INSERT INTO SensorEmailTimeAllowances (IsEnabled, DayOfWeek, StartTime, EndTime, SensorUniqueID) VALUES (?, ?, ?, ?, ?)

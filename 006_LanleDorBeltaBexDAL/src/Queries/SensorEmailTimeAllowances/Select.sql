@@ -1,0 +1,1 @@
+SELECT SensorEmailTimeAllowanceID, IsEnabled, DayOfWeek, StartTime, EndTime, SensorUniqueID FROM SensorEmailTimeAllowances WHERE SensorEmailTimeAllowanceID = ?

@@ -1,0 +1,1 @@
+UPDATE SensorEmailTimeAllowances SET IsEnabled = ?, DayOfWeek = ?, StartTime = ?, EndTime = ?, SensorUniqueID = ? WHERE SensorEmailTimeAllowanceID = ?

@@ -1,0 +1,2 @@
+INSERT INTO SENSORS (UNIQUE_ID, DISPLAY_NAME, NOTES, ISENABLED, ISPRIMARY, UseLiveDataFolderForStormLogging)
+VALUES (?, ?, ?, ?, ?, ?)

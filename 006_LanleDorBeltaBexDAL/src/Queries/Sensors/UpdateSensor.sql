@@ -1,0 +1,3 @@
+UPDATE SENSORS
+SET DISPLAY_NAME = ?, NOTES = ?, ISENABLED = ?, ISPRIMARY = ?, UseLiveDataFolderForStormLogging = ?
+WHERE UNIQUE_ID = ?

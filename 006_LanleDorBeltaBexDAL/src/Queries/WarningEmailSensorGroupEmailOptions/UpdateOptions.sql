@@ -1,0 +1,1 @@
+UPDATE WARNING_EMAIL_SENSOR_GROUP_OPTIONS SET IsEnabled = ?, OnAlertEmailMessageName = ?, OffAlertEmailMessageName = ?, EmailAddressGroupName = ? WHERE EmailSensorGroupName = ?
