@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using LanleDor.BeltaBex.Core;
+using LanleDor.BeltaBex.Core.EzGo;
+using LanleDor.BeltaBex.Core.Gpsi;
+using LanleDor.BeltaBex.Core.Media;
+using LanleDor.Sensors;
+using Sites;
+using Xunit;
+
+namespace LanleDor.Tests
+{
+    public class AlertGroupTests
+    {
+        private static void Feed(AlertGroupsTask task, params SensorReadout[] readouts)
+        {
+            foreach (var readout in readouts)
+                task.DataStore.Add(readout);
+            for (int i = 0; i < 200 && !(task.DataStore.IsEmpty && task.State == LanleDor.WorkerState.Paused); i++)
+                Thread.Sleep(20);
+        }
+
+        private static string ReadLine(FileStream device)
+        {
+            var line = new System.Text.StringBuilder();
+            int b;
+            while ((b = device.ReadByte()) != -1 && b != '\n')
+                line.Append((char)b);
+            return line.ToString();
+        }
+
+        [Fact]
+        public void TheDapPlayerGetsTheTrackOfEachNewAlert()
+        {
+            using var pair = new PseudoTerminalPair();
+            var group = new DapAlertGroup("Clubhouse", pair.PortName);
+            group.UniqueIDs.Add("AB0001");
+            var task = new AlertGroupsTask();
+            task.Groups.Add(group);
+            task.Start();
+            using var device = new FileStream(pair.OtherEnd, FileMode.Open, FileAccess.Read);
+
+            Feed(task, ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "04"));
+            Assert.Equal(new[] { "STP", "PLY2" }, new[] { ReadLine(device), ReadLine(device) });
+            Feed(task, ArchiveTests.Readout("ZZ9999", '1', "00"), ArchiveTests.Readout("AB0001", '1', "00"), ArchiveTests.Readout("AB0001", '4', "03"));
+            Assert.Equal(new[] { "STP", "PLY1", "STP", "PLY3" }, new[] { ReadLine(device), ReadLine(device), ReadLine(device), ReadLine(device) });
+            Assert.Equal(LightningAlert.Warning, group.LastLightningAlertNotified);
+            task.Stop();
+        }
+
+        [Fact]
+        public void GpsiAndEzGoSitesAreToldWhenARedAlertBeginsAndWhenAllClearFollows()
+        {
+            using var sites = new SitesStandIn(18642);
+            var gpsi = new GpsiAlertGroup(sites.BaseAddress, "GPSI", 42, new NetworkCredential("user", "secret"));
+            gpsi.UniqueIDs.Add("AB0001");
+            var ezgo = new EzGoAlertGroup("E-Z-GO", 7, new NetworkCredential("user", "secret"));
+            ezgo.UniqueIDs.Add("AB0001");
+            var task = new AlertGroupsTask();
+            task.Groups.AddRange(new AlertGroup[] { gpsi, ezgo });
+            task.Start();
+
+            Feed(task, ArchiveTests.Readout("AB0001", '4', "07"), ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "03"));
+            Assert.Equal("PUT /Course/SetWeatherAlert/42/True", sites.Requests.Take());
+            Assert.Matches("^POST /ezgo/alert \\{\"site_id\":7,\"status\":\"redalert\",\"alert_start_utc\":\"[0-9T:.-]+Z\"\\}$", sites.Requests.Take());
+            Assert.Equal(LightningAlert.RedAlert, gpsi.LastLightningAlertNotified);
+            Assert.Equal(LightningAlert.RedAlert, ezgo.LastLightningAlertNotified);
+
+            Feed(task, ArchiveTests.Readout("AB0001", '1', "00"));
+            Assert.Equal("PUT /Course/SetWeatherAlert/42/False", sites.Requests.Take());
+            Assert.StartsWith("POST /ezgo/alert {\"site_id\":7,\"status\":\"allclear\"", sites.Requests.Take());
+            Assert.Equal(0, sites.Requests.Count);
+            task.Stop();
+        }
+
+        [Fact]
+        public void AnErrorStatusLeavesTheAlertUnnotifiedUntilTheNextReadout()
+        {
+            using var sites = new SitesStandIn(LicenceTests.FreePort());
+            var gpsi = new GpsiAlertGroup(sites.BaseAddress + "/closed", "GPSI", 42, null);
+            gpsi.UniqueIDs.Add("AB0001");
+
+            gpsi.Update(ArchiveTests.Readout("AB0001", '8', "05"));
+            Assert.Equal(LightningAlert.AllClear, gpsi.LastLightningAlertNotified);
+            gpsi.Update(ArchiveTests.Readout("AB0001", '8', "05"));
+            Assert.True(sites.Requests.TryTake(out _, 5000) && sites.Requests.TryTake(out _, 5000));
+        }
+    }
+}
