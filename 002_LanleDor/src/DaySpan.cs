@@ -7,20 +7,20 @@ namespace LanleDor
     /// </summary>
     public class DaySpan
     {
+        private readonly DayOfWeek day;
+        private readonly TimeSpan start;
+        private readonly TimeSpan end;
+
         public DaySpan(DayOfWeek day, TimeSpan start, TimeSpan end)
         {
-            this.Day = day;
-            this.Start = start;
-            this.End = end;
+            this.day = day;
+            this.start = start;
+            this.end = end;
         }
-
-        public DayOfWeek Day { get; private set; }
-        public TimeSpan Start { get; private set; }
-        public TimeSpan End { get; private set; }
 
         public bool IsTimeWithin(DateTime time)
         {
-            return time.DayOfWeek == this.Day && time.TimeOfDay >= this.Start && time.TimeOfDay <= this.End;
+            return time.DayOfWeek == this.day && time.TimeOfDay >= this.start && time.TimeOfDay <= this.end;
         }
     }
 }
