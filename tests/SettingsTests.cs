@@ -60,7 +60,7 @@ namespace LanleDor.Tests
             Assert.Equal(DataReceptionMethod.Serial, settings.DataReceiveMethod);
             Assert.Equal(UpdateCheckOption.Never, settings.UpdateCheckOption);
             Assert.Equal(0, settings.MailServerPort);
-            Assert.Equal(Path.Combine(ProgramData.Folder, "\\Datalogs"), settings.ArchiveFolderPath);
+            Assert.Equal(Path.Combine(ProgramData.Folder, "Datalogs"), settings.ArchiveFolderPath);
             Assert.Throws<IndexOutOfRangeException>(() => settings.RedAlertSoundParams);
         }
     }

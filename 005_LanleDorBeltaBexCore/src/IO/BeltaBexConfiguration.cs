@@ -367,10 +367,9 @@ namespace LanleDor.BeltaBex.Core.IO
 
                 if (result == "\\Datalogs")
                 {
-                    // Path.Combine discards the first argument when the second one is rooted.
-                    // "\\Datalogs" starts with a separator, so this may not end up under
+                    // The leading separator is dropped, so the folder ends up under
                     // ProgramDataDirectory.
-                    return Path.Combine(ProgramDataDirectory, result);
+                    return Path.Combine(ProgramDataDirectory, result.TrimStart('\\'));
                 }
 
                 return result;

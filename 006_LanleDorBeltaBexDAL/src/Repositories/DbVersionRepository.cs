@@ -7,7 +7,7 @@ namespace LanleDor.BeltaBex.DAL.Repositories
     /// <summary>
     /// Reads and stores the schema version number.
     /// </summary>
-    public class DbVersionRepository
+    public class DbVersionRepository : IDbVersionRepository
     {
         /// <summary>
         /// A database without the VERSION table reports version 0 instead of failing, so older
