@@ -24,11 +24,16 @@ namespace LanleDor.Tests
 
         private static string ReadLine(FileStream device)
         {
-            var line = new System.Text.StringBuilder();
-            int b;
-            while ((b = device.ReadByte()) != -1 && b != '\n')
-                line.Append((char)b);
-            return line.ToString();
+            var read = System.Threading.Tasks.Task.Run(() =>
+            {
+                var line = new System.Text.StringBuilder();
+                int b;
+                while ((b = device.ReadByte()) != -1 && b != '\n')
+                    line.Append((char)b);
+                return line.ToString();
+            });
+            Assert.True(read.Wait(10000), "the player got no command");
+            return read.Result;
         }
 
         [Fact]
