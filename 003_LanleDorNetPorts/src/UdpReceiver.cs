@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using LanleDor.Diagnostics;
 
 namespace LanleDor.Net.Ports
@@ -40,26 +39,15 @@ namespace LanleDor.Net.Ports
 			{
 				IPEndPoint sender = null;
 				readText = Encoding.ASCII.GetString(this.client.Receive(ref sender));
-				this.ReadFailCount = 0;
 				if (this.TrimControlChars)
 					readText = readText.Trim(new char[] { '\n', '\r', '\0' });
 			}
 			catch (Exception ex)
 			{
-				if (this.State == WorkerState.Stopped)
-					return;
-				if (++this.ReadFailCount >= this.MaxReadFails)
-				{
-					Trace.TraceEvent(TraceEventType.Error, 1, ex.Message);
-					if (ErrorReporting.GetResponse(ex) == ErrorResponse.Stop)
-						this.Stop();
-					else
-						this.ReadFailCount = 0;
-				}
-				else
-				{
-					Thread.Sleep(this.RetryTimeout);
-				}
+				// Stop closes the socket under a waiting Receive; any other failure is reported
+				// and the next run receives again.
+				if (this.State != WorkerState.Stopped)
+					ErrorReporting.Report(ex);
 			}
 
 			if (String.IsNullOrEmpty(readText) == false)
