@@ -14,14 +14,6 @@ namespace LanleDor.Tests
 {
     public class AlertGroupTests
     {
-        private static void Feed(AlertGroupsTask task, params SensorReadout[] readouts)
-        {
-            foreach (var readout in readouts)
-                task.DataStore.Add(readout);
-            for (int i = 0; i < 200 && !(task.DataStore.IsEmpty && task.State == LanleDor.WorkerState.Paused); i++)
-                Thread.Sleep(20);
-        }
-
         private static string ReadLine(FileStream device)
         {
             var read = System.Threading.Tasks.Task.Run(() =>
@@ -47,9 +39,9 @@ namespace LanleDor.Tests
             task.Start();
             using var device = new FileStream(pair.OtherEnd, FileMode.Open, FileAccess.Read);
 
-            Feed(task, ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "04"));
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "04"));
             Assert.Equal(new[] { "STP", "PLY2" }, new[] { ReadLine(device), ReadLine(device) });
-            Feed(task, ArchiveTests.Readout("ZZ9999", '1', "00"), ArchiveTests.Readout("AB0001", '1', "00"), ArchiveTests.Readout("AB0001", '4', "03"));
+            ArchiveTests.Feed(task, ArchiveTests.Readout("ZZ9999", '1', "00"), ArchiveTests.Readout("AB0001", '1', "00"), ArchiveTests.Readout("AB0001", '4', "03"));
             Assert.Equal(new[] { "STP", "PLY1", "STP", "PLY3" }, new[] { ReadLine(device), ReadLine(device), ReadLine(device), ReadLine(device) });
             Assert.Equal(LightningAlert.Warning, group.LastLightningAlertNotified);
             task.Stop();
@@ -67,13 +59,13 @@ namespace LanleDor.Tests
             task.Groups.AddRange(new AlertGroup[] { gpsi, ezgo });
             task.Start();
 
-            Feed(task, ArchiveTests.Readout("AB0001", '4', "07"), ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "03"));
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '4', "07"), ArchiveTests.Readout("AB0001", '8', "05"), ArchiveTests.Readout("AB0001", '8', "03"));
             Assert.Equal("PUT /Course/SetWeatherAlert/42/True", sites.Requests.Take());
             Assert.Matches("^POST /ezgo/alert \\{\"site_id\":7,\"status\":\"redalert\",\"alert_start_utc\":\"[0-9T:.-]+Z\"\\}$", sites.Requests.Take());
             Assert.Equal(LightningAlert.RedAlert, gpsi.LastLightningAlertNotified);
             Assert.Equal(LightningAlert.RedAlert, ezgo.LastLightningAlertNotified);
 
-            Feed(task, ArchiveTests.Readout("AB0001", '1', "00"));
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '1', "00"));
             Assert.Equal("PUT /Course/SetWeatherAlert/42/False", sites.Requests.Take());
             Assert.StartsWith("POST /ezgo/alert {\"site_id\":7,\"status\":\"allclear\"", sites.Requests.Take());
             Assert.Equal(0, sites.Requests.Count);

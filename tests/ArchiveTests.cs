@@ -29,13 +29,15 @@ namespace LanleDor.Tests
             return Obfuscator.Obfuscate(line) + Environment.NewLine;
         }
 
-        private static void Archive(ArchiveManager manager, params SensorReadout[] readouts)
+        /// <summary>
+        /// Hands the readouts to the worker and waits until it has processed them all.
+        /// </summary>
+        public static void Feed(Worker<SensorReadout> worker, params SensorReadout[] readouts)
         {
             foreach (var readout in readouts)
-                manager.DataStore.Add(readout);
-            for (int i = 0; i < 100 && !(manager.DataStore.IsEmpty && manager.State == LanleDor.WorkerState.Paused); i++)
+                worker.DataStore.Add(readout);
+            for (int i = 0; i < 200 && !(worker.DataStore.IsEmpty && worker.State == WorkerState.Paused); i++)
                 Thread.Sleep(20);
-            lock (manager.Synchronizer) { }
         }
 
         private static string[] Files(string folder)
@@ -53,7 +55,7 @@ namespace LanleDor.Tests
 
             var calm = Readout("AB0001", '1', "00");
             var other = Readout("ZZ9999", '8', "05");
-            Archive(manager, calm, other);
+            Feed(manager, calm, other);
 
             string year = Path.Combine(root, DateTime.Now.Year.ToString());
             string file = Path.Combine(year, $"AB0001_North_{DateTime.Now:MM.dd.yyyy}.txt");
@@ -76,24 +78,24 @@ namespace LanleDor.Tests
             string year = Path.Combine(root, DateTime.Now.Year.ToString());
             string groupYear = Path.Combine(root, "Groups", "Course", DateTime.Now.Year.ToString());
 
-            Archive(manager, Readout("AB0001", '1', "00"));
+            Feed(manager, Readout("AB0001", '1', "00"));
             Assert.Empty(Files(year));
 
-            Archive(manager, Readout("AB0001", '8', "05"), Readout("AB0001", '8', "0A"), Readout("AB0001", '1', "00"));
+            Feed(manager, Readout("AB0001", '8', "05"), Readout("AB0001", '8', "0A"), Readout("AB0001", '1', "00"));
             Assert.Single(Files(year));
             Assert.Equal(2, File.ReadAllLines(Files(year)[0]).Length);
             Assert.Single(Files(groupYear));
             Assert.Equal(3, File.ReadAllLines(Files(groupYear)[0]).Length);
 
             Thread.Sleep(1100);
-            Archive(manager, Readout("AB0001", '8', "0B"), Readout("AB0001", '8', "02"));
+            Feed(manager, Readout("AB0001", '8', "0B"), Readout("AB0001", '8', "02"));
             Assert.Equal(2, Files(year).Length);
             Assert.Equal(2, Files(groupYear).Length);
 
             // a storm still going on at midnight goes on in a new file
             entry.StormStartTime = DateTime.Now.AddDays(-1);
             Thread.Sleep(1100);
-            Archive(manager, Readout("AB0001", '8', "03"));
+            Feed(manager, Readout("AB0001", '8', "03"));
             Assert.Equal(3, Files(year).Length);
             manager.Stop();
         }
