@@ -73,6 +73,27 @@ namespace LanleDor.Tests
         }
 
         [Fact]
+        public void AGroupThatFailsOnEveryAlertLeavesTheTaskRunningForTheOthers()
+        {
+            using var sites = new SitesStandIn(LicenceTests.FreePort());
+            var gpsi = new GpsiAlertGroup(sites.BaseAddress, "GPSI", 42, null);
+            gpsi.UniqueIDs.Add("AB0001");
+            var dap = new DapAlertGroup("Clubhouse", "/dev/beltabex-no-such-player");
+            dap.UniqueIDs.Add("AB0001");
+            var task = new AlertGroupsTask();
+            task.Groups.AddRange(new AlertGroup[] { gpsi, dap });
+            task.Start();
+
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '8', "05"));
+            Assert.Equal("PUT /Course/SetWeatherAlert/42/True", sites.Requests.Take());
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '1', "00"));
+            Assert.True(sites.Requests.TryTake(out string request, 10000), "the task stopped after the DAP group failed");
+            Assert.Equal("PUT /Course/SetWeatherAlert/42/False", request);
+            Assert.Equal(LightningAlert.AllClear, dap.LastLightningAlertNotified);
+            task.Stop();
+        }
+
+        [Fact]
         public void AnErrorStatusLeavesTheAlertUnnotifiedUntilTheNextReadout()
         {
             using var sites = new SitesStandIn(LicenceTests.FreePort());

@@ -1,4 +1,6 @@
+using System;
 using System.Threading;
+using LanleDor.Diagnostics;
 
 namespace LanleDor
 {
@@ -46,8 +48,11 @@ namespace LanleDor
         /// </summary>
         public virtual void Stop()
         {
-            this.State = WorkerState.Stopped;
-            this.runSignal.Set();
+            lock (this.runSignal)
+            {
+                this.State = WorkerState.Stopped;
+                this.runSignal.Set();
+            }
         }
 
         /// <summary>
@@ -81,7 +86,8 @@ namespace LanleDor
         }
 
         /// <summary>
-        /// Processes one step of the work.
+        /// Processes one step of the work. An exception from a step is reported and the worker goes
+        /// on with its next step; once the worker is stopped, it ends the worker quietly.
         /// </summary>
         protected abstract void OnRun();
 
@@ -90,8 +96,17 @@ namespace LanleDor
             while (this.State != WorkerState.Stopped)
             {
                 this.runSignal.Wait();
-                if (this.State == WorkerState.Running)
+                if (this.State != WorkerState.Running)
+                    continue;
+                try
+                {
                     this.OnRun();
+                }
+                catch (Exception ex)
+                {
+                    if (this.State != WorkerState.Stopped)
+                        ErrorReporting.Report(ex);
+                }
             }
         }
     }
