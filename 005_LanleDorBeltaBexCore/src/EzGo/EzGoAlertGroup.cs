@@ -115,9 +115,9 @@ namespace LanleDor.BeltaBex.Core.EzGo
                     }
                     catch (WebException timeoutException)
                     {
-                        // Same timeout handling as the GPSI group: matched by message text, with
-                        // at most five consecutive timeouts.
-                        if (timeoutException.Message.Equals("The operation has timed out"))
+                        // Same timeout handling as the GPSI group: recognised by the exception's
+                        // status, with at most five consecutive timeouts.
+                        if (timeoutException.Status == WebExceptionStatus.Timeout)
                         {
                             if (++consecutiveTimeouts >= 5)
                             {

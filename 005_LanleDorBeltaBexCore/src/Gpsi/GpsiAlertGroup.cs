@@ -127,10 +127,9 @@ namespace LanleDor.BeltaBex.Core.Gpsi
                         }
                         catch (WebException timeoutException)
                         {
-                            // Timeouts are recognised by the exception message text, so a
-                            // localised or reworded message is treated as a different failure and
-                            // stops retrying at once.
-                            if (timeoutException.Message.Equals("The operation has timed out"))
+                            // Timeouts are recognised by the exception's status, whatever its
+                            // message says.
+                            if (timeoutException.Status == WebExceptionStatus.Timeout)
                             {
                                 // Gives up after five consecutive timeouts and only then reports
                                 // the last one.
