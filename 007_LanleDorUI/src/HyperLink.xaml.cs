@@ -49,7 +49,7 @@ namespace LanleDor.UI
             // nothing happens. Process.Start hands the string to the shell, which opens a web
             // address in the default browser.
             if (Uri.IsWellFormedUriString(this.NavigateUrl, UriKind.RelativeOrAbsolute))
-                Process.Start(this.NavigateUrl);
+                Process.Start(new ProcessStartInfo(this.NavigateUrl) { UseShellExecute = true });
         }
 
         /// <summary>

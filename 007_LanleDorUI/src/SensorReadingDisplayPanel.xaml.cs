@@ -45,7 +45,7 @@ namespace LanleDor.UI {
 		}
 
 		void testFailInfoHyperlink_Click(object sender, RoutedEventArgs e) {
-			try { Process.Start(AppConfiguration.TestFailCodesDocumentURL); }
+			try { Process.Start(new ProcessStartInfo(AppConfiguration.TestFailCodesDocumentURL) { UseShellExecute = true }); }
 			catch (Exception exception) { LanleDor.Diagnostics.ErrorReporting.GetResponse(exception); }
 		}
 

@@ -48,7 +48,7 @@ namespace LanleDor.UI.Windows
                 // The list is bound to the dictionary with no SelectedValuePath, so SelectedValue
                 // is the whole KeyValuePair; the Key is shown and the Value is handed to the shell
                 // to open.
-                Process.Start(((KeyValuePair<string, string>)documentationListView.SelectedValue).Value);
+                Process.Start(new ProcessStartInfo(((KeyValuePair<string, string>)documentationListView.SelectedValue).Value) { UseShellExecute = true });
             }
         }
 
