@@ -48,6 +48,7 @@ namespace LanleDor.Tests
             start.ArgumentList.Add(folder);
             using var program = Process.Start(start);
             var errors = program.StandardError.ReadToEndAsync();
+            program.StandardInput.Close();
             Assert.Contains("with 1 sensor(s)", program.StandardOutput.ReadLine());
 
             var storm = ArchiveTests.Readout("AB0001", '8', "05").BaseString;
@@ -64,7 +65,7 @@ namespace LanleDor.Tests
             string group = Path.Combine(folder, "Datalogs", "Groups", "Course", year);
             for (int i = 0; i < 100 && !(File.Exists(single) && Directory.Exists(group)); i++)
                 Thread.Sleep(100);
-            program.StandardInput.Close();
+            Process.Start("kill", $"-TERM {program.Id}").WaitForExit();
             Assert.True(program.WaitForExit(10000));
 
             Assert.Equal(0, program.ExitCode);
