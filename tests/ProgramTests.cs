@@ -65,7 +65,7 @@ namespace LanleDor.Tests
             string group = Path.Combine(folder, "Datalogs", "Groups", "Course", year);
             for (int i = 0; i < 100 && !(File.Exists(single) && Directory.Exists(group)); i++)
                 Thread.Sleep(100);
-            Process.Start("kill", $"-TERM {program.Id}").WaitForExit();
+            Process.Start("sh", new[] { "-c", $"kill -TERM {program.Id}" }).WaitForExit();
             Assert.True(program.WaitForExit(10000));
 
             Assert.Equal(0, program.ExitCode);
