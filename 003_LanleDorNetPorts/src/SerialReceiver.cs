@@ -47,8 +47,8 @@ namespace LanleDor.Net.Ports
 		/// </summary>
 		public override void Stop()
 		{
-			this.serialPort.Close();
 			base.Stop();
+			this.serialPort.Close();
 		}
 
 		protected override void OnRun()
