@@ -69,7 +69,7 @@ namespace LanleDor.Tests
                 connection.Open();
                 var transaction = connection.BeginTransaction();
 
-                var commands = new OleDbCommandCollectionFactory().Create("SELECT 1;\r\n  ;\nSELECT 2;  ", connection, transaction);
+                var commands = new OleDbCommandCollectionFactory().Create("SELECT 1;\r\n \t ;\nSELECT 2;\t", connection, transaction);
 
                 Assert.Equal(new[] { "SELECT 1", "SELECT 2" }, commands.Select(c => c.CommandText));
                 Assert.All(commands, c => Assert.Same(connection, c.Connection));

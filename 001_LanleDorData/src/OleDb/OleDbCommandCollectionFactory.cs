@@ -17,7 +17,7 @@ namespace LanleDor.Data.OleDb {
 			foreach (var statement in statements) {
 				var trimmed = statement.Trim(new char[] { '\r', '\n', ' ' });
 				
-				if (string.IsNullOrEmpty(trimmed))continue;
+				if (string.IsNullOrWhiteSpace(trimmed))continue;
 
 				var command = new OleDbCommand();
 				command.CommandText = trimmed;
