@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using LanleDor.Sensors;
 using LanleDor.Sensors.Hardware;
 using Xunit;
@@ -120,6 +123,41 @@ namespace LanleDor.Tests
         {
             string raw = NewString.Substring(0, 20) + "Z" + NewString.Substring(21);
             Assert.Equal(TestStatus.NotPerformed, DataStringParser.ParseTestResult(raw).Status);
+        }
+
+        [Fact]
+        public void ACombinedEmergencyStateSurvivesTheTokens()
+        {
+            SensorReadout readout = Parse(NewString);
+            readout.UnitReadout.EmergencyState = EmergencyState.ForcedAlert | EmergencyState.UnitAlert;
+
+            Assert.Equal(readout.UnitReadout.EmergencyState, SensorReadout.FromTokens(readout.Tokenize()).UnitReadout.EmergencyState);
+        }
+
+        [Fact]
+        public void AListsAlertIsItsMostSignificantWhateverTheOrder()
+        {
+            var list = new SensorReadoutList { ArchiveTests.Readout("AB0001", '4', "00"), ArchiveTests.Readout("CD0002", '2', "00") };
+
+            Assert.Equal(LightningAlert.Warning, list.LightningAlert);
+        }
+
+        [Fact]
+        public void ConcurrentUpdatesKeepOneReadoutAUnit()
+        {
+            var collection = new SensorReadoutCollection();
+            var readouts = new[] { ArchiveTests.Readout("AB0001", '1', "00"), ArchiveTests.Readout("CD0002", '8', "05") };
+            var start = new Barrier(2);
+            var updaters = Enumerable.Range(0, 2).Select(t => Task.Factory.StartNew(() =>
+            {
+                start.SignalAndWait();
+                for (int i = 0; i < 200000; i++)
+                    collection.AddOrUpdate(readouts[i % 2]);
+            }, TaskCreationOptions.LongRunning)).ToArray();
+            Task.WaitAll(updaters);
+
+            Assert.Equal(2, collection.Count());
+            Assert.Equal(LightningAlert.RedAlert, collection.LightningAlert);
         }
 
         [Fact]

@@ -54,10 +54,10 @@ namespace LanleDor.Sensors
                 try
                 {
                     readout.BaseString = values[0];
-                    // Enum.IsDefined with a string matches member names only and is
-                    // case-sensitive, so "ForcedAlert" parses but "1" or "forcedalert" falls back
-                    // to None. This matches Tokenize, which writes names.
-                    readout.UnitReadout.EmergencyState = Enum.IsDefined(typeof(EmergencyState), values[1]) ? (EmergencyState)Enum.Parse(typeof(EmergencyState), values[1]) : EmergencyState.None;
+                    // Enum.TryParse is case-sensitive and takes the combined flag names that
+                    // Tokenize writes, so "ForcedAlert, UnitAlert" parses; "forcedalert" falls back
+                    // to None.
+                    readout.UnitReadout.EmergencyState = Enum.TryParse(values[1], out EmergencyState emergencyState) ? emergencyState : EmergencyState.None;
                     readout.UnitReadout.SirenState = Enum.IsDefined(typeof(SirenState), values[2]) ? (SirenState)Enum.Parse(typeof(SirenState), values[2]) : SirenState.Unknown;
                     // Token 3 is skipped because status is derived from the code. char.Parse needs
                     // exactly one character, and TestResult throws for an unrecognized code,
@@ -94,6 +94,12 @@ namespace LanleDor.Sensors
                         // discards an otherwise good readout.
                         try
                         {
+                            // All four are parsed before the cache is touched, so a bad token
+                            // neither adds an entry nor half updates one.
+                            float latitude = float.Parse(values[25], NumberStyles.Float, CultureInfo.InvariantCulture);
+                            float longitude = float.Parse(values[26], NumberStyles.Float, CultureInfo.InvariantCulture);
+                            LatitudeDirection latitudeDirection = LatitudeDirection.Parse(values[27]);
+                            LongitudeDirection longitudeDirection = LongitudeDirection.Parse(values[28]);
                             // SingleOrDefault throws if two entries share an ID. This method adds
                             // an entry only when none exists, which keeps IDs unique as long as
                             // nothing else adds to the cache.
@@ -101,19 +107,16 @@ namespace LanleDor.Sensors
 
                             if (location == null)
                             {
-                                // The entry is added before the coordinates are parsed, so if
-                                // parsing fails it stays in the cache holding whatever values were
-                                // set before the failure.
                                 location = new SensorLocation(readout.UnitReadout.UniqueID);
                                 SensorLocationsCache.Add(location);
                             }
 
                             // The cache is static and shared, so every readout with this ID, older
                             // ones included, sees these new coordinates in Tokenize and ToXml.
-                            location.Latitude = float.Parse(values[25], NumberStyles.Float, CultureInfo.InvariantCulture);
-                            location.Longitude = float.Parse(values[26], NumberStyles.Float, CultureInfo.InvariantCulture);
-                            location.LatitudeDirection = LatitudeDirection.Parse(values[27]);
-                            location.LongitudeDirection = LongitudeDirection.Parse(values[28]);
+                            location.Latitude = latitude;
+                            location.Longitude = longitude;
+                            location.LatitudeDirection = latitudeDirection;
+                            location.LongitudeDirection = longitudeDirection;
                         }
                         catch (Exception ex)
                         {
@@ -397,8 +400,9 @@ namespace LanleDor.Sensors
                 writer.Flush();
 
                 // GetBuffer returns the whole backing array, whose unused tail is zero bytes.
-                // Those decode to '\0' characters, which TrimEnd strips.
-                return encoding.GetString(stream.GetBuffer()).TrimEnd(new char[] { '\0' });
+                // Those decode to '\0' characters, which TrimEnd strips; an encoding's preamble
+                // decodes to a byte-order mark, which TrimStart strips.
+                return encoding.GetString(stream.GetBuffer()).TrimEnd(new char[] { '\0' }).TrimStart('\uFEFF');
             }
         }
 
@@ -446,7 +450,6 @@ namespace LanleDor.Sensors.Hardware
 {
     /// <summary>
     /// Flags enum, so ForcedAlert | UnitAlert is 3 and its ToString is "ForcedAlert, UnitAlert".
-    /// FromTokens' IsDefined check rejects that combined string, so it parses back as None.
     /// </summary>
     [Flags]
     public enum EmergencyState : byte

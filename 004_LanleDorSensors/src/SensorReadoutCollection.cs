@@ -40,24 +40,27 @@ namespace LanleDor.Sensors
             if (readout == null)
                 return;
 
-            //  Find the existing readout whose unique ID matches this readout's unique ID.  If any exist, remove it.  We're updating it.
-            SensorReadout foundReadout = readouts.SingleOrDefault(r => r.UnitReadout.UniqueID.Equals(readout.UnitReadout.UniqueID));
-            // SingleOrDefault throws if two entries share an ID, which the remove-then-add step
-            // prevents.
-            if (foundReadout != null)
-                readouts.Remove(foundReadout);
+            lock (synchronizer)
+            {
+                //  Find the existing readout whose unique ID matches this readout's unique ID.  If any exist, remove it.  We're updating it.
+                SensorReadout foundReadout = readouts.SingleOrDefault(r => r.UnitReadout.UniqueID.Equals(readout.UnitReadout.UniqueID));
+                // SingleOrDefault throws if two entries share an ID, which the remove-then-add step
+                // under the lock prevents.
+                if (foundReadout != null)
+                    readouts.Remove(foundReadout);
 
-            //  Add the current readout to the list.
-            readouts.Add(readout);
+                //  Add the current readout to the list.
+                readouts.Add(readout);
 
-            //  Determine the lightning alert.
-            this.LightningAlert = GetLightningAlert();
+                //  Determine the lightning alert.
+                this.LightningAlert = GetLightningAlert();
 
-            //  Determine the emergency level.
-            this.EmergencyState = GetEmergencyState();
+                //  Determine the emergency level.
+                this.EmergencyState = GetEmergencyState();
 
-            //  And AD
-            this.AD = GetAD();
+                //  And AD
+                this.AD = GetAD();
+            }
         }
 
         /// <summary>

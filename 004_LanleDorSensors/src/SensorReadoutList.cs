@@ -58,7 +58,7 @@ namespace LanleDor.Sensors
                         {
                             largest = LightningAlert.Warning;
                         }
-                        else if (readout.WeatherReadout.LightningAlert == LightningAlert.Caution)
+                        else if (readout.WeatherReadout.LightningAlert == LightningAlert.Caution && largest != LightningAlert.Warning)
                         {
                             largest = LightningAlert.Caution;
                         }
