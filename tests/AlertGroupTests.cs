@@ -94,6 +94,37 @@ namespace LanleDor.Tests
         }
 
         [Fact]
+        public void ASuccessWithoutConfirmationIsReportedOnceAndLeavesTheAlertUnnotified()
+        {
+            var site = new HttpListener();
+            site.Prefixes.Add("http://127.0.0.1:18642/");
+            site.Start();
+            var requests = 0;
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                // Every request, the GPSI PUT and the E-Z-GO POST alike, gets 204 No Content.
+                try { while (true) { var context = site.GetContext(); requests++; context.Response.StatusCode = 204; context.Response.Close(); } }
+                catch (Exception) { }
+            });
+            var gpsi = new GpsiAlertGroup("http://127.0.0.1:18642", "GPSI", 42, null);
+            var ezgo = new EzGoAlertGroup("E-Z-GO", 7, null);
+            var task = new AlertGroupsTask();
+            foreach (var group in new AlertGroup[] { gpsi, ezgo })
+            {
+                group.UniqueIDs.Add("AB0001");
+                task.Groups.Add(group);
+            }
+            task.Start();
+
+            ArchiveTests.Feed(task, ArchiveTests.Readout("AB0001", '8', "05"));
+            task.Stop();
+            site.Close();
+            Assert.Equal(2, requests);
+            Assert.Equal(LightningAlert.AllClear, gpsi.LastLightningAlertNotified);
+            Assert.Equal(LightningAlert.AllClear, ezgo.LastLightningAlertNotified);
+        }
+
+        [Fact]
         public void AnErrorStatusLeavesTheAlertUnnotifiedUntilTheNextReadout()
         {
             using var sites = new SitesStandIn(LicenceTests.FreePort());

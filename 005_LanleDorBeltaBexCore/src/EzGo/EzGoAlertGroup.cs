@@ -99,8 +99,8 @@ namespace LanleDor.BeltaBex.Core.EzGo
 
                         using (HttpWebResponse jsonResponse = (HttpWebResponse)postJson.GetResponse())
                         {
-                            // A non-200 success status is reported and retried without limit,
-                            // because only timeouts count toward the cap.
+                            // A non-200 success status is reported and not retried, leaving the
+                            // alert unnotified; only timeouts are retried.
                             if (jsonResponse.StatusCode == HttpStatusCode.OK)
                             {
                                 LastLightningAlertNotified = RequiredLightningAlertNotification.Value;
@@ -110,11 +110,14 @@ namespace LanleDor.BeltaBex.Core.EzGo
                             else
                             {
                                 Diagnostics.ErrorReporting.Report(new Exception(string.Format("Unable to send E-Z-GO alert. Received response status of '{0}'.", jsonResponse.StatusCode)));
+                                tryAgain = false;
                             }
                         }
                     }
                     catch (WebException timeoutException)
                     {
+                        // An error status's response is released; timeouts have none.
+                        timeoutException.Response?.Dispose();
                         // Same timeout handling as the GPSI group: recognised by the exception's
                         // status, with at most five consecutive timeouts.
                         if (timeoutException.Status == WebExceptionStatus.Timeout)

@@ -82,8 +82,8 @@ namespace LanleDor.BeltaBex.Core.Gpsi
                         {
                             using (HttpWebResponse httpResponse = (HttpWebResponse)httpPut.GetResponse())
                             {
-                                // An empty response is reported and the loop runs again without
-                                // any limit, since only timeouts are counted.
+                                // An empty response, like one without the confirmation, is
+                                // reported and not retried, leaving the alert unnotified.
                                 if (httpResponse.ContentLength > 0)
                                 {
                                     using (System.IO.Stream responseStream = httpResponse.GetResponseStream())
@@ -110,23 +110,28 @@ namespace LanleDor.BeltaBex.Core.Gpsi
                                                 else
                                                 {
                                                     Diagnostics.ErrorReporting.Report(new ArgumentException(string.Format("The response stream from GPSI site '{0}' did not contain 'string' confirmation element.", url)));
+                                                    tryAgain = false;
                                                 }
                                             }
                                         }
                                         else
                                         {
                                             Diagnostics.ErrorReporting.Report(new NullReferenceException(string.Format("The response stream from GPSI site '{0}' was null.", url)));
+                                            tryAgain = false;
                                         }
                                     }
                                 }
                                 else
                                 {
                                     Diagnostics.ErrorReporting.Report(new ArgumentException(string.Format("The response from GPSI site '{0}' was empty.", url)));
+                                    tryAgain = false;
                                 }
                             }
                         }
                         catch (WebException timeoutException)
                         {
+                            // An error status's response is released; timeouts have none.
+                            timeoutException.Response?.Dispose();
                             // Timeouts are recognised by the exception's status, whatever its
                             // message says.
                             if (timeoutException.Status == WebExceptionStatus.Timeout)
