@@ -126,7 +126,9 @@ namespace LanleDor.UI {
 					}
 				}
 				else {
-					// Alert values not listed leave the indicator as it was.
+					// A known alert hides the support link that a failure showed; alert values not
+					// listed leave the indicator as it was.
+					contactSupportTextBlock.Visibility = Visibility.Collapsed;
 					switch (Readout.WeatherReadout.LightningAlert) {
 						case LightningAlert.AllClear:
 							lightningThreatColorRectangle.Fill = LanleDorBrushes.Gradient.AllClear;

@@ -16,7 +16,8 @@ namespace LanleDor.UI.Diagnostics
     {
         /// <summary>
         /// System.Timers.Timer raises Elapsed on a thread-pool thread. After 10000 ms (10 s) it
-        /// closes the dialog unless the mouse has entered the window first.
+        /// closes the dialog unless the mouse has entered the window first. It is released when the
+        /// window closes, however it closes.
         /// </summary>
         private readonly Timer closeTimer = new Timer(10000);
 
@@ -78,6 +79,7 @@ namespace LanleDor.UI.Diagnostics
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             closeTimer.Elapsed += CloseTimer_Elapsed;
+            Closed += (s, args) => closeTimer.Dispose();
             closeTimer.Start();
         }
 

@@ -73,7 +73,8 @@ namespace LanleDor.UI.Media
 
         /// <summary>
         /// Runs on a thread-pool thread about once a minute. Outside every allowed span it resets
-        /// the last alert and stops on the player's dispatcher, since MediaPlayer is thread-affine.
+        /// the last alert and queues a stop on the player's dispatcher, since MediaPlayer is
+        /// thread-affine; it does not wait for it under the lock that Play takes on that thread.
         /// </summary>
         private void playbackMonitorTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -83,7 +84,7 @@ namespace LanleDor.UI.Media
                 if (!AllowedTimes.Any(t => t.IsTimeWithin(DateTime.Now)))
                 {
                     previouslyPlayedAlert = DefaultAlert;
-                    player.Dispatcher.Invoke(Stop);
+                    player.Dispatcher.BeginInvoke(new Action(Stop));
                 }
             }
         }
@@ -96,8 +97,9 @@ namespace LanleDor.UI.Media
         {
             lock (SynchronizingObject)
             {
-                // With no allowed span matching now, nothing plays, even for a new alert.
-                if (AllowedTimes.Any(t => t.IsTimeWithin(DateTime.Now)))
+                // While disabled, or with no allowed span matching now, nothing plays, even for a
+                // new alert.
+                if (isEnabled && AllowedTimes.Any(t => t.IsTimeWithin(DateTime.Now)))
                 {
 
                     // Start tracking if alert is currently playing
@@ -146,8 +148,9 @@ namespace LanleDor.UI.Media
 
         public void Dispose()
         {
-            // Only the timer is released; the media player is left open.
+            // The timer is released and the media player closed, which stops its playback.
             playbackMonitorTimer.Dispose();
+            player.Close();
         }
 
         #endregion

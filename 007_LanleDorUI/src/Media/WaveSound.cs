@@ -58,6 +58,8 @@ namespace LanleDor.UI.Media
                 
                 if (result != 0)
                 {
+                    // The device is closed first, so the alias is free for the next open.
+                    Winmm.mciSendString("close wave", null, 0, IntPtr.Zero);
                     throw new WaveException("The call to get wave audio length using mciSendString() failed.", (int)result);
                 }
 
