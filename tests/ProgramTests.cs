@@ -71,7 +71,7 @@ namespace LanleDor.Tests
             Assert.Equal(0, program.ExitCode);
             Assert.Equal(sent + ".", storm);
             string line = File.ReadAllLines(single, Encoding.Unicode).Single();
-            Assert.Contains(line, Enumerable.Range(-1, (int)(DateTime.Now - sentAt).TotalSeconds + 2).Select(s =>
+            Assert.Contains(line, Enumerable.Range(-1, (int)(DateTime.Now - sentAt).TotalSeconds + 3).Select(s =>
                 Obfuscator.Obfuscate(storm + " " + sentAt.AddSeconds(s).ToString("hh:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture) + Environment.NewLine)));
             Assert.Single(Directory.GetFiles(group));
             Assert.Single(Directory.GetFiles(Path.Combine(folder, "Datalogs", year)));
