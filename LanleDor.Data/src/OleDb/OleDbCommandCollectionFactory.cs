@@ -4,7 +4,7 @@ using System.Data.OleDb;
 
 namespace LanleDor.Data.OleDb {
 	public class OleDbCommandCollectionFactory : IDbCommandCollectionFactory {
-		public const char StatemenDelimiter = ';';
+		public const char StatementDelimiter = ';';
 		
 		/// <summary>
 		/// Empty or whitespace-only pieces between delimiters yield no command. The connection must
@@ -12,7 +12,7 @@ namespace LanleDor.Data.OleDb {
 		/// </summary>
 		public DbCommandCollection Create(string statementBatch, DbConnection connection, DbTransaction transaction = null) {
 			var results = new DbCommandCollection();
-			var statements = statementBatch.Split(StatemenDelimiter);
+			var statements = statementBatch.Split(StatementDelimiter);
 			
 			foreach (var statement in statements) {
 				var trimmed = statement.Trim(new char[] { '\r', '\n', ' ' });
