@@ -12,9 +12,7 @@ namespace LanleDor.Data {
 		/// IsDBNull first for nullable columns.
 		/// </summary>
 		public static T GetValue<T>(this IDataReader reader, string columnName) {
-			var value = reader[columnName];
-
-			return (T)value;
+			return (T)reader[columnName];
 		}
 
 		public static string GetString(this IDataReader reader, string columnName) {
@@ -48,9 +46,7 @@ namespace LanleDor.Data {
 			return reader.IsDBNull(reader.GetOrdinal(columnName));
 		}
 	}
-}
 
-namespace LanleDor.Data {
 	/// <summary>
 	/// Bytes are shown in the unit given as the binding parameter (KB, MB, GB or TB), using powers
 	/// of 1024.
