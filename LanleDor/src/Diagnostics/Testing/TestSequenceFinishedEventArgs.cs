@@ -5,9 +5,7 @@ namespace LanleDor.Diagnostics.Testing {
 	/// </summary>
 	public delegate void TestSequenceFinishedEventHandler(object sender, TestSequenceFinishedEventArgs e);
 	#endregion
-}
 
-namespace LanleDor.Diagnostics.Testing {
 	public class TestSequenceFinishedEventArgs : System.EventArgs {
 	}
 }

@@ -3,9 +3,7 @@ namespace LanleDor.IO.Services {
 	/// Raised with the sending service and its error details in the event arguments.
 	/// </summary>
 	public delegate void ServiceErrorEventHandler(object sender, ServiceErrorEventArgs e);
-}
 
-namespace LanleDor.IO.Services {
 	public class ServiceErrorEventArgs : System.EventArgs {
 	}
 }
