@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.IO.Ports;
 using LanleDor.Diagnostics;
-using LanleDor.Net.Ports;
 
 namespace LanleDor.Net.Ports
 {
@@ -18,28 +17,21 @@ namespace LanleDor.Net.Ports
 		/// </summary>
 		public SerialReceiver(string portName)
 		{
-			try
+			this.serialPort = new SerialPort(
+				// port name
+				portName,
+				// baud rate
+				9600,
+				//parity
+				System.IO.Ports.Parity.None,
+				//data bits
+				8,
+				//stop bits
+				System.IO.Ports.StopBits.One)
 			{
-				this.serialPort = new SerialPort(
-					// port name
-					portName,
-					// baud rate
-					9600,
-					//parity
-					System.IO.Ports.Parity.None,
-					//data bits
-					8,
-					//stop bits
-					System.IO.Ports.StopBits.One)
-				{
-					NewLine = "\r"
-				};
-				Trace.TraceInformation("Initialized ComReceiver.");
-			}
-			catch (Exception)
-			{
-				throw;
-			}
+				NewLine = "\r"
+			};
+			Trace.TraceInformation("Initialized ComReceiver.");
 		}
 
 		/// <summary>
