@@ -1,3 +1,5 @@
+using LanleDor.Sensors.Hardware;
+
 namespace LanleDor.Sensors
 {
     public sealed class DataStringFormalizationParams
@@ -6,7 +8,7 @@ namespace LanleDor.Sensors
         {
             // Defaults replace the unit's own ID with this placeholder during formalization unless
             // a caller turns OverrideUniqueID off.
-            UniqueID = "TG0000";
+            UniqueID = UnitReadout.DefaultUniqueID;
             OverrideUniqueID = true;
         }
 

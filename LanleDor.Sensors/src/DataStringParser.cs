@@ -320,7 +320,7 @@ namespace LanleDor.Sensors
             if (TestResult.IsCodeRecognized(testCode))
                 return new TestResult(testCode, testVersion);
             else
-                return new TestResult('0', testVersion);    //  Default, no test
+                return new TestResult(TestResult.DefaultCode, testVersion);
         }
 
         /// <summary>

@@ -284,9 +284,7 @@ namespace LanleDor.Sensors
             tokens[29] = this.UnitReadout.SensorType.ToString();
             tokens[30] = this.UnitReadout.Side.ToString();
             tokens[31] = this.UnitReadout.Revision.RevisionField;
-            // String.Format over an already-formatted string returns it unchanged unless it
-            // contains braces.
-            tokens[SensorReadout.TokenCount] = String.Format(this.ServerTime.ToString("hh:mm:ss tt MM/dd/yyyy", CultureInfo.InvariantCulture));
+            tokens[SensorReadout.TokenCount] = this.ServerTime.ToString("hh:mm:ss tt MM/dd/yyyy", CultureInfo.InvariantCulture);
 
             return tokens;
         }
@@ -309,7 +307,7 @@ namespace LanleDor.Sensors
 
         /// <summary>
         /// True once 200 seconds have passed since LocalTime for a mining-site unit, or 25 seconds
-        /// otherwise. These are the same figures as the expiration constants in UnitReadout.
+        /// otherwise, as UnitReadout's expiration constants say.
         /// </summary>
         public bool IsExpired
         {
@@ -319,11 +317,11 @@ namespace LanleDor.Sensors
 
                 if (this.UnitReadout.IsAtMiningSite)
                 {
-                    return timeSinceReceipt.TotalSeconds > 200;
+                    return timeSinceReceipt.TotalSeconds > UnitReadout.SecondsUntilMiningSiteExpiration;
                 }
                 else
                 {
-                    return timeSinceReceipt.TotalSeconds > 25;
+                    return timeSinceReceipt.TotalSeconds > UnitReadout.SecondsUntilExpiration;
                 }
             }
         }
@@ -343,7 +341,7 @@ namespace LanleDor.Sensors
                 writer.WriteElementString("displayname", this.UnitReadout.DisplayName);
                 writer.WriteElementString("rawstring", this.BaseString);
                 // Written from ServerTime in the same format Tokenize uses.
-                writer.WriteElementString("localtime", String.Format(this.ServerTime.ToString("hh:mm:ss tt MM/dd/yyyy", CultureInfo.InvariantCulture)));
+                writer.WriteElementString("localtime", this.ServerTime.ToString("hh:mm:ss tt MM/dd/yyyy", CultureInfo.InvariantCulture));
                 writer.WriteElementString("emergencystate", this.UnitReadout.EmergencyState.ToString());
                 writer.WriteElementString("sirenstate", this.UnitReadout.SirenState.ToString());
                 writer.WriteElementString("testresult", this.UnitReadout.TestResult.Status.ToString());

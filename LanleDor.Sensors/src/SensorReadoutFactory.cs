@@ -21,7 +21,7 @@ namespace LanleDor.Sensors
 		/// <returns>A SensorReadout instance if the string parses into one, null otherwise.</returns>
 		public static SensorReadout Create(string formalizedDataString)
         {
-            return Create(formalizedDataString, "LanleDor Sensor");
+            return Create(formalizedDataString, UnitReadout.DefaultDisplayName);
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace LanleDor.Sensors
 
                 //  Ensure the Emergency flag is appropriate.
                 if (formalizationParams.IsInEmergency)
-                    formalizedString = formalizedString.Replace('F', 24);
+                    formalizedString = formalizedString.Replace(UnitReadout.ForcedEmergencyChar, 24);
                 else if (DataStringParser.IsDataStringOld(dataString))
                     formalizedString = formalizedString.Replace('0', 24);
 
