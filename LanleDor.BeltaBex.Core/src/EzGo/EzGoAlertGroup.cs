@@ -114,23 +114,23 @@ namespace LanleDor.BeltaBex.Core.EzGo
                             }
                         }
                     }
-                    catch (WebException timeoutException)
+                    catch (WebException webException)
                     {
                         // An error status's response is released; timeouts have none.
-                        timeoutException.Response?.Dispose();
+                        webException.Response?.Dispose();
                         // Same timeout handling as the GPSI group: recognised by the exception's
                         // status, with at most five consecutive timeouts.
-                        if (timeoutException.Status == WebExceptionStatus.Timeout)
+                        if (webException.Status == WebExceptionStatus.Timeout)
                         {
                             if (++consecutiveTimeouts >= 5)
                             {
                                 tryAgain = false;
-                                Diagnostics.ErrorReporting.Report(timeoutException);
+                                Diagnostics.ErrorReporting.Report(webException);
                             }
                         }
                         else
                         {
-                            Diagnostics.ErrorReporting.Report(timeoutException);
+                            Diagnostics.ErrorReporting.Report(webException);
                             tryAgain = false;
                         }
                     }

@@ -128,27 +128,27 @@ namespace LanleDor.BeltaBex.Core.Gpsi
                                 }
                             }
                         }
-                        catch (WebException timeoutException)
+                        catch (WebException webException)
                         {
                             // An error status's response is released; timeouts have none.
-                            timeoutException.Response?.Dispose();
+                            webException.Response?.Dispose();
                             // Timeouts are recognised by the exception's status, whatever its
                             // message says.
-                            if (timeoutException.Status == WebExceptionStatus.Timeout)
+                            if (webException.Status == WebExceptionStatus.Timeout)
                             {
                                 // Gives up after five consecutive timeouts and only then reports
                                 // the last one.
                                 if (++consecutiveTimeouts >= 5)
                                 {
                                     tryAgain = false;
-                                    Diagnostics.ErrorReporting.Report(timeoutException);
+                                    Diagnostics.ErrorReporting.Report(webException);
                                 }
                             }
                             else
                             {
                                 // Any other web failure, including HTTP error statuses, is
                                 // reported once and not retried, leaving the alert unnotified.
-                                Diagnostics.ErrorReporting.Report(timeoutException);
+                                Diagnostics.ErrorReporting.Report(webException);
                                 tryAgain = false;
                             }
                         }
