@@ -57,7 +57,7 @@ namespace LanleDor.BeltaBex.Core.IO
             {
                 // Report the exception silently.
 
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorComponent.Other, ErrorSeverity.Normal);
             }
         }
 
