@@ -10,7 +10,7 @@ namespace LanleDor.BeltaBex.DAL.Migrations.Code
     /// </summary>
     public class V13Migration : IDbMigration
     {
-        private readonly object WaitHandle = new object();
+        private readonly object Synchronizer = new object();
 
         /// <summary>
         /// Must match the version key used when registering this migration in
@@ -28,7 +28,7 @@ namespace LanleDor.BeltaBex.DAL.Migrations.Code
             {
                 conn.Open();
 
-                lock (WaitHandle)
+                lock (Synchronizer)
                 {
                     using (var cmdGetSensorRestrictionHours = new OleDbCommand("SELECT * FROM SENSOR_EMAIL_RESTRICTION_HOURS", conn))
                     {

@@ -16,7 +16,7 @@ namespace LanleDor.BeltaBex.DAL.Migrations.Sql
     public sealed class SqlMigration : IDbMigration
     {
         private readonly string fileName;
-        private readonly object WaitHandle = new object();
+        private readonly object Synchronizer = new object();
 
         public SqlMigration(int version, string fileName)
         {
@@ -42,7 +42,7 @@ namespace LanleDor.BeltaBex.DAL.Migrations.Sql
 
                             using (OleDbTransaction tran = conn.BeginTransaction())
                             {
-                                lock (WaitHandle)
+                                lock (Synchronizer)
                                 {
                                     var builder = new OleDbCommandCollectionFactory();
                                     // The script is split into separate commands bound to the same
