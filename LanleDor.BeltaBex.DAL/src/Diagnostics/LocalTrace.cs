@@ -8,7 +8,7 @@ namespace LanleDor.BeltaBex.DAL.Diagnostics
     /// </summary>
     internal static class LocalTrace
     {
-        private static readonly TraceSource ts = new TraceSource("DataAccessLayer");
+        private static readonly TraceSource Trace = new TraceSource("DataAccessLayer");
 
         public static void Write(Exception ex)
         {
@@ -17,9 +17,9 @@ namespace LanleDor.BeltaBex.DAL.Diagnostics
 
         public static void Write(TraceEventType traceEventType, string message)
         {
-            ts.TraceEvent(traceEventType, 0, message);
+            Trace.TraceEvent(traceEventType, 0, message);
             // Closes the listeners after every event so the entry is flushed immediately.
-            ts.Close();
+            Trace.Close();
         }
     }
 }
