@@ -362,16 +362,16 @@ namespace LanleDor.BeltaBex.DAL.Repositories
         private static string EscapeDisplayName(string displayName)
         {
             var specialCharacters = new Dictionary<string, string>();
-            var sensor = displayName;
+            var name = displayName;
 
             specialCharacters.Add("'", "''");
 
             foreach(string s in specialCharacters.Keys)
             {
-                sensor = sensor.Replace(s, specialCharacters[s]);
+                name = name.Replace(s, specialCharacters[s]);
             }
     
-            return sensor;
+            return name;
         }
 
         /// <summary>
@@ -381,16 +381,16 @@ namespace LanleDor.BeltaBex.DAL.Repositories
         private static string RemoveEscapesFromDisplayName(string displayName)
         {
             var specialCharacters = new Dictionary<string, string>();
-            var sensor = displayName;
+            var name = displayName;
 
             specialCharacters.Add("''", "'");
 
             foreach (string s in specialCharacters.Keys)
             {
-                sensor = sensor.Replace(s, specialCharacters[s]);
+                name = name.Replace(s, specialCharacters[s]);
             }
 
-            return sensor;
+            return name;
         }
 
         /// <summary>
