@@ -37,7 +37,7 @@ namespace LanleDor.UI
             var brush = new LinearGradientBrush();
             // Scales 0..6500 to a gradient offset; for example, 3250 gives 0.5, which fills half
             // the span from centre to edge.
-            double percentage = ((double) energyLevel)/6500.0;
+            double percentage = energyLevel / Energy.Max;
             // Every polarity other than Positive is drawn as negative, from the centre leftward.
             if (polarity == EnergyPolarity.Positive)
             {

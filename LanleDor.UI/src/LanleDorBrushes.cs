@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
+using LanleDor.Sensors;
 
 namespace LanleDor.UI
 {
@@ -59,8 +60,8 @@ namespace LanleDor.UI
                     new GradientStopCollection()
                     {
                         new GradientStop(Color.FromRgb(51, 51, 0), 0),
-                        new GradientStop(Color.FromRgb(255, 255, 0), di/9.9),
-                        new GradientStop(Colors.Transparent, di/9.9)
+                        new GradientStop(Color.FromRgb(255, 255, 0), di / WeatherReadout.MaximumDi),
+                        new GradientStop(Colors.Transparent, di / WeatherReadout.MaximumDi)
                     }, 0);
 
                 return brush;
@@ -75,8 +76,8 @@ namespace LanleDor.UI
                     new GradientStopCollection()
                     {
                         new GradientStop(Color.FromRgb(51, 17, 0), 0),
-                        new GradientStop(Color.FromRgb(255, 102, 0), ad/10.0),
-                        new GradientStop(Colors.Transparent, ad/10.0)
+                        new GradientStop(Color.FromRgb(255, 102, 0), ad / (double)WeatherReadout.MaximumAd),
+                        new GradientStop(Colors.Transparent, ad / (double)WeatherReadout.MaximumAd)
                     }, 0);
 
                 return adBrush;
