@@ -19,10 +19,10 @@ namespace LanleDor.UI.Diagnostics
         /// </summary>
         static readonly Dictionary<string, string> SeveritiesDictionary = new Dictionary<string, string>()
         {
-            { "Blocker", "The application is preventing me from using it as intended." },
-            { "Crash", "The application is crashing or locks up." },
-            { "Trival", "I've noticed a spelling or technical mistake." },
-            { "Normal", "I have a problem not described here." }
+            { ErrorSeverity.Blocker, "The application is preventing me from using it as intended." },
+            { ErrorSeverity.Crash, "The application is crashing or locks up." },
+            { ErrorSeverity.Trival, "I've noticed a spelling or technical mistake." },
+            { ErrorSeverity.Normal, "I have a problem not described here." }
         };
 
         #endregion
@@ -73,7 +73,7 @@ namespace LanleDor.UI.Diagnostics
         private void CloseTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Elapsed runs on a timer thread, so Close is marshalled to the window's dispatcher.
-            this.Dispatcher.Invoke((Action)delegate ()
+            this.Dispatcher.Invoke(delegate ()
             {
                 this.Close();
             });
@@ -143,12 +143,12 @@ namespace LanleDor.UI.Diagnostics
                 ErrorReportSubmitAsyncResult customResult = result as ErrorReportSubmitAsyncResult;
 
                 // Make sure to always re-enable UI elements
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     progressGrid.Visibility = Visibility.Collapsed;
                     reportOptionsGrid.IsEnabled = true;
                     sendReportButton.IsEnabled = true;
-                }));
+                });
 
                 // An exception wins over completion. With no exception and IsCompleted false,
                 // neither message is shown.

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using LanleDor.Diagnostics;
-using LanleDor.UI.Diagnostics;
 
 namespace LanleDor.UI.Diagnostics
 {
@@ -12,16 +11,16 @@ namespace LanleDor.UI.Diagnostics
         /// Default, whatever allowContinue was.
         /// </summary>
         public ErrorResponse GetResponse(Exception ex, bool allowContinue = false,
-            string component = "Other", string severity = "Normal")
+            string component = ErrorComponent.Other, string severity = ErrorSeverity.Normal)
         {
-            ErrorReportWindow w = new ErrorReportWindow();
+            ErrorReportWindow window = new ErrorReportWindow();
             ErrorReport report = new ErrorReport(ex);
             report.Component = component;
             report.Severity = severity;
-            w.ErrorReport = report;
-            w.AllowContinue = allowContinue;
-            if (w.ShowDialog() == true)
-                return w.ErrorResponse;
+            window.ErrorReport = report;
+            window.AllowContinue = allowContinue;
+            if (window.ShowDialog() == true)
+                return window.ErrorResponse;
             else
                 return ErrorResponse.Default;
         }
