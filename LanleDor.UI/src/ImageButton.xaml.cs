@@ -97,47 +97,38 @@ namespace LanleDor.UI
         /// </summary>
         private static void ApplyGrayscale(ImageButton button, bool isEnabled)
         {
-            // The catch rethrows unchanged, so failures reach whoever changed IsEnabled or
-            // ImageSource.
-            try
+            // if enabled, color the button
+            if (isEnabled)
             {
-                // if enabled, color the button
-                if (isEnabled)
-                {
-                    // the image is grayscaled, use the source
-                    if (button.ImageSource is FormatConvertedBitmap)
-                        button.ImageSource = ((FormatConvertedBitmap)button.ImageSource).Source;
-                    else if (button.ImageSource is BitmapSource)
-                        return;
+                // the image is grayscaled, use the source
+                if (button.ImageSource is FormatConvertedBitmap)
+                    button.ImageSource = ((FormatConvertedBitmap)button.ImageSource).Source;
+                else if (button.ImageSource is BitmapSource)
+                    return;
 
-                    // always remove the opacity mask when enabled
-                    button.OpacityMask = null;
-                }
-                else
-                {
-                    // Image sources that are not bitmaps are reloaded from their ToString text,
-                    // which must therefore be a valid URI.
-                    BitmapSource source = null;
-
-                    // Test FormatConvertedBitmap first, because it is also a BitmapSource.
-                    // Returning when the image is already grey keeps repeated disabling from
-                    // wrapping it twice.
-                    if (button.ImageSource is FormatConvertedBitmap)
-                        return;
-                    else if (button.ImageSource is BitmapSource)
-                        source = (BitmapSource)button.ImageSource;
-                    else
-                        source = new BitmapImage(new Uri(button.ImageSource.ToString()));
-
-                    // Gray32Float has no alpha channel. The original bitmap is used as an opacity
-                    // mask so transparent pixels stay transparent.
-                    button.ImageSource = new FormatConvertedBitmap(source, PixelFormats.Gray32Float, null, 0);
-                    button.OpacityMask = new ImageBrush(((FormatConvertedBitmap)button.ImageSource).Source);
-                }
+                // always remove the opacity mask when enabled
+                button.OpacityMask = null;
             }
-            catch (Exception)
+            else
             {
-                throw;
+                // Image sources that are not bitmaps are reloaded from their ToString text,
+                // which must therefore be a valid URI.
+                BitmapSource source = null;
+
+                // Test FormatConvertedBitmap first, because it is also a BitmapSource.
+                // Returning when the image is already grey keeps repeated disabling from
+                // wrapping it twice.
+                if (button.ImageSource is FormatConvertedBitmap)
+                    return;
+                else if (button.ImageSource is BitmapSource)
+                    source = (BitmapSource)button.ImageSource;
+                else
+                    source = new BitmapImage(new Uri(button.ImageSource.ToString()));
+
+                // Gray32Float has no alpha channel. The original bitmap is used as an opacity
+                // mask so transparent pixels stay transparent.
+                button.ImageSource = new FormatConvertedBitmap(source, PixelFormats.Gray32Float, null, 0);
+                button.OpacityMask = new ImageBrush(((FormatConvertedBitmap)button.ImageSource).Source);
             }
         }
 

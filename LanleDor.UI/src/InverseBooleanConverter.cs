@@ -13,9 +13,7 @@ namespace LanleDor.UI
             // Values that are not bool, including null, give null rather than a bool.
             if (value is bool)
             {
-                bool val = (bool)value;
-
-                return !val;
+                return !(bool)value;
             }
             return null;
         }
@@ -27,9 +25,7 @@ namespace LanleDor.UI
         {
             if (value is bool)
             {
-                bool val = (bool)value;
-
-                return !val;
+                return !(bool)value;
             }
 
             return null;            

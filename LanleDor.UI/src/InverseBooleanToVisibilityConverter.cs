@@ -18,7 +18,7 @@ namespace LanleDor.UI
             var converter = new BooleanToVisibilityConverter();
             // Negates first, so true gives Collapsed and false gives Visible. The value must be a
             // bool, because null fails the cast.
-            return (Visibility)converter.Convert(!(Boolean)value, targetType, parameter, culture);
+            return converter.Convert(!(Boolean)value, targetType, parameter, culture);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using LanleDor.Sensors;
 using LanleDor.Sensors.Hardware;
 using LanleDor.UI.Configuration;
-using LanleDor.UI;
 using Timers = System.Timers;
 
 namespace LanleDor.UI {

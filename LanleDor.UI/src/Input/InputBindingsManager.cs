@@ -50,7 +50,6 @@ namespace LanleDor.UI.Input
             // control.
             if (e.Key == Key.Return)
             {
-                var isUpdateSource = GetUpdateSourceOnEnter(sender as DependencyObject);
                 var input = sender as DependencyObject;
                 BindingExpression be = null;
 

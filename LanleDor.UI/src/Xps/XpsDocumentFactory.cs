@@ -13,13 +13,12 @@ namespace LanleDor.UI.Xps
             var package = Package.Open(new MemoryStream(bytes));
             // A fresh GUID gives every in-memory package its own PackageStore key.
             var uri = new Uri("memorystream://" + Guid.NewGuid());
-            var uriString = uri.ToString();
 
             // The package is registered before the document is built so it can be resolved by this
             // URI.
             PackageStore.AddPackage(uri, package);
 
-            return new XpsDocument(package, CompressionOption.Normal, uriString);
+            return new XpsDocument(package, CompressionOption.Normal, uri.ToString());
         }
 
         public static void Dispose(XpsDocument document)
