@@ -75,7 +75,7 @@ namespace LanleDor.UI
             }
         }
 
-        #region INodifyPropertyChanged Members
+        #region INotifyPropertyChanged Members
         public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 

@@ -105,7 +105,7 @@ namespace LanleDor.UI
             }
         }
 
-        #region INodifyPropertyChanged Members
+        #region INotifyPropertyChanged Members
         /// <summary>
         /// This public backing event and PropertyChanged are the same delegate, so handlers added
         /// through either name receive every notification.

@@ -10,7 +10,7 @@ using LanleDor.Diagnostics;
 namespace LanleDor.UI.Diagnostics
 {
     /// <summary>
-    /// Logica di interazione per ErrorReportWindow.xaml
+    /// Interaction logic for ErrorReportWindow.xaml
     /// </summary>
     public partial class ErrorReportWindow : Window
     {
@@ -143,7 +143,7 @@ namespace LanleDor.UI.Diagnostics
             }
         }
 
-        #region "Properties"
+        #region Properties
         public ErrorReport ErrorReport
         {
             get { return (ErrorReport)GetValue(ErrorReportProperty); }
