@@ -11,11 +11,6 @@ namespace LanleDor.BeltaBex.DAL.Model
         private EmailSensorGroup emailSensorGroup = null;
         private EmailMessage onAlertEmailMessage = null;
         private EmailMessage offAlertEmailMessage = null;
-        /// <summary>
-        /// This field is declared alongside the base class's own address group cache; the
-        /// EmailAddressGroup property reads the base field.
-        /// </summary>
-        private EmailAddressGroup emailAddressGroup = null;
 
         #region Constructors
 
