@@ -26,7 +26,7 @@ namespace LanleDor.Tests
                 while (Path.GetFileName(Path.TrimEndingDirectorySeparator(testsFolder)) != "tests")
                     testsFolder = Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(testsFolder));
                 string output = Path.GetRelativePath(testsFolder, AppContext.BaseDirectory);
-                return Path.Combine(testsFolder, "..", "008_BeltaBex", output, "BeltaBex.dll");
+                return Path.Combine(testsFolder, "..", "BeltaBex", output, "BeltaBex.dll");
             }
         }
 
