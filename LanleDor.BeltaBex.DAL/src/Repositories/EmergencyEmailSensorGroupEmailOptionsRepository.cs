@@ -66,8 +66,7 @@ namespace LanleDor.BeltaBex.DAL.Repositories
                     command.Parameters.Add(command.CreateParameter("@offAlertEmailMessageName", options.OffAlertEmailMessageName));
                     command.Parameters.Add(command.CreateParameter("@emailAddressGroupName", options.EmailAddressGroupName));
 
-                    var rowsAffected = command.ExecuteNonQuery();
-                    return rowsAffected;
+                    return command.ExecuteNonQuery();
                 }
                 catch (OleDbException e)
                 {

@@ -312,9 +312,7 @@ namespace LanleDor.BeltaBex.DAL.Repositories
                 {
                     command.Parameters.Add(command.CreateParameter("@uniqueID", uniqueID));
 
-                    int rowsAffected = command.ExecuteNonQuery();
-
-                    return rowsAffected;
+                    return command.ExecuteNonQuery();
                 }
                 finally
                 {
