@@ -40,15 +40,13 @@ namespace LanleDor.UI
             /// </summary>
             public static Brush CreateLHLBrush(int lhl)
             {
-                LinearGradientBrush lhlBrush = new LinearGradientBrush(
+                return new LinearGradientBrush(
                     new GradientStopCollection()
                     {
                         new GradientStop(Color.FromRgb(51, 0, 0), 0),
                         new GradientStop(Color.FromRgb(255, 0, 0), lhl/12.0),
                         new GradientStop(Colors.Transparent, lhl/12.0)
                     }, 0);
-
-                return lhlBrush;
             }
 
             /// <summary>
@@ -56,15 +54,13 @@ namespace LanleDor.UI
             /// </summary>
             public static Brush CreateDIBrush(double di)
             {
-                var brush = new LinearGradientBrush(
+                return new LinearGradientBrush(
                     new GradientStopCollection()
                     {
                         new GradientStop(Color.FromRgb(51, 51, 0), 0),
                         new GradientStop(Color.FromRgb(255, 255, 0), di / WeatherReadout.MaximumDi),
                         new GradientStop(Colors.Transparent, di / WeatherReadout.MaximumDi)
                     }, 0);
-
-                return brush;
             }
 
             /// <summary>
@@ -72,15 +68,13 @@ namespace LanleDor.UI
             /// </summary>
             public static Brush CreateADBrush(int ad)
             {
-                LinearGradientBrush adBrush = new LinearGradientBrush(
+                return new LinearGradientBrush(
                     new GradientStopCollection()
                     {
                         new GradientStop(Color.FromRgb(51, 17, 0), 0),
                         new GradientStop(Color.FromRgb(255, 102, 0), ad / (double)WeatherReadout.MaximumAd),
                         new GradientStop(Colors.Transparent, ad / (double)WeatherReadout.MaximumAd)
                     }, 0);
-
-                return adBrush;
             }
         }
     }
