@@ -18,11 +18,11 @@ namespace LanleDor.Sensors
         {
             // Matches on the unit's UniqueID, so the list holds one readout per unit.
             // SingleOrDefault throws if two entries already share that ID.
-            var r = this.SingleOrDefault(r1 => r1.UnitReadout.UniqueID.Equals(readout.UnitReadout.UniqueID));
+            var existing = this.SingleOrDefault(r => r.UnitReadout.UniqueID.Equals(readout.UnitReadout.UniqueID));
 
-            if (r != null)
+            if (existing != null)
             {
-                this.Remove(r);
+                this.Remove(existing);
             }
 
             // Added even when no match was found, so this also inserts new units; a replaced
