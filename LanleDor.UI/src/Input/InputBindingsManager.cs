@@ -51,14 +51,14 @@ namespace LanleDor.UI.Input
             if (e.Key == Key.Return)
             {
                 var input = sender as DependencyObject;
-                BindingExpression be = null;
+                BindingExpression bindingExpression = null;
 
                 if (input != null)
                 {
                     if (input is TextBox)
-                        be = BindingOperations.GetBindingExpression(input, TextBox.TextProperty);
+                        bindingExpression = BindingOperations.GetBindingExpression(input, TextBox.TextProperty);
 
-                    be?.UpdateSource();
+                    bindingExpression?.UpdateSource();
                 }
             }
         }
